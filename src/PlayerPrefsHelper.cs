@@ -1,0 +1,47 @@
+using UnityEngine;
+
+/// <summary>
+/// PlayerPrefs with booleans stored as 1 and 0.
+/// </summary>
+public static class PlayerPrefsHelper
+{
+	public static bool GetBool(string key)
+	{
+		return PlayerPrefs.GetInt (key, 0) == 1;
+	}
+
+	public static void SetBool(string key, bool value)
+	{
+		PlayerPrefs.SetInt (key, value ? 1 : 0);
+	}
+
+	public static int GetInt(string key, int defaultValue = 0)
+	{
+		return PlayerPrefs.GetInt (key, defaultValue);
+	}
+
+	public static void SetInt(string key, int value)
+	{
+		PlayerPrefs.SetInt (key, value);
+	}
+
+	public static string GetString(string key, string defaultValue = "")
+	{
+		return PlayerPrefs.GetString (key, defaultValue);
+	}
+
+	public static void SetString(string key, string value)
+	{
+		PlayerPrefs.SetString (key, value);
+	}
+
+	public static bool HasKey(string key)
+	{
+		return PlayerPrefs.HasKey (key);
+	}
+
+	public static void DeleteKey(string key)
+	{
+		PlayerPrefs.DeleteKey (key);
+	}
+}
