@@ -38,8 +38,8 @@ public class HealthMenu : MonoBehaviour
 
 	void CheckRepair()
 	{
-		// Parse throws if the key was never saved, because the fallback is an empty string.
-		if (DateTime.Parse (PlayerPrefsHelper.GetString("RepairTimeSTR", string.Empty)) < DateTime.Now) {
+		// A repair time that was never saved reads as long past, so the repair is free.
+		if (DateTime.Parse (PlayerPrefsHelper.GetString("RepairTimeSTR", DateTime.MinValue.ToString ())) < DateTime.Now) {
 			if (needRepair) {
 				OnRepairButtonClick (true);
 			}

@@ -189,6 +189,8 @@ public class GameTests
 	[InlineData(10, "Red", 2, "Red", "Red", true)]
 	public void Hp_bands_colour_the_slider_armour_and_status(int hp, string slider, int status, string armour1, string armour2, bool repair)
 	{
+		// The free repair is still some time off, so a low HP stays shown.
+		PlayerPrefs.SetString("RepairTimeSTR", DateTime.Now.AddMinutes(1).ToString());
 		Run($"pref PlayerHp {hp}", "load menu");
 		var menu = HealthMenu.Instance;
 		Color32 Colour(string name) => (Color32)typeof(HealthMenu).GetField(name).GetValue(menu);
@@ -225,6 +227,10 @@ public class GameTests
 		Assert.Equal(1, HealthMenu.Instance.PlayerHpSlider.value);
 		Assert.Equal(100, PlayerPrefs.GetInt("PlayerHp"));
 		Assert.False(On("HealthMenu.RepairButton"));
+		// A repair time that was never saved counts as passed.
+		PlayerPrefs.DeleteKey("RepairTimeSTR");
+		Run("pref PlayerHp 10", "load menu", "wait 1");
+		Assert.Equal(100, PlayerPrefs.GetInt("PlayerHp"));
 	}
 
 	// In-app store
