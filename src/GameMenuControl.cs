@@ -45,6 +45,7 @@ public class GameMenuControl : MonoBehaviour
 	public CanvasGroup ManualTextCanvasGroup;
 	public TweenScale PedalTweener;
 	WaitForSeconds delay;
+	Action onJoystickDrag, onPedalTouch, onScreenTouch, onPlayerRoadUp, onBoxSmashed, onBotKilled, onBalloonSmashed;
 
 	/// <summary>
 	/// Empty delegates as defaults let the events be raised without a null check.
@@ -76,20 +77,20 @@ public class GameMenuControl : MonoBehaviour
 			}
  
 			if (GlobalStats.Instance.JoystickState) {
-				// These lambdas are added on every Start and never removed, so static events keep
-				// a reference to this object after the scene unloads.
-				JoystickTutor.firstJoystickDrag += () => {
+				// These lambdas are kept so that OnDestroy takes them off the static events again
+				// when the scene unloads.
+				JoystickTutor.firstJoystickDrag += onJoystickDrag = () => {
 					StartCoroutine (changeManualText (1));
 					StartCoroutine (spawnTutorBot ());
 				};
 			} else {
-				GUIControl.firstPedalTouch += () => {
+				GUIControl.firstPedalTouch += onPedalTouch = () => {
 					StartCoroutine (changeManualText (2));
 					if (PedalTweener) {
 						Destroy (PedalTweener);
 					}
 				};
-				GUIControl.firstScreenTouch += () => {
+				GUIControl.firstScreenTouch += onScreenTouch = () => {
 					StartCoroutine (changeManualText (8));
 					StartCoroutine (spawnTutorBot ());
 					if (PedalTweener) {
@@ -99,17 +100,17 @@ public class GameMenuControl : MonoBehaviour
 			}
 			// Reaching the tutorial bot shows the attack button again and moves the manual to step
 			// 3.
-			tutorColliderBot.playerRoadUp += () => {
+			tutorColliderBot.playerRoadUp += onPlayerRoadUp = () => {
 				StartCoroutine (EnableAttackButtonTutor());
 				StartCoroutine (changeManualText (3));
 			};
-			TutorLight.firstBoxSmashed += () => {
+			TutorLight.firstBoxSmashed += onBoxSmashed = () => {
 				StartCoroutine (changeManualText (5));
 			};
-			TutorBotHP.tutorBotKilled += () => {
+			TutorBotHP.tutorBotKilled += onBotKilled = () => {
 				StartCoroutine (changeManualText (4));
 			};
-			TutorLight.firstBalloonSmashed += () => {
+			TutorLight.firstBalloonSmashed += onBalloonSmashed = () => {
 				// go win
 				StartCoroutine (tutorWin());
 				StartCoroutine (changeManualText (6));
@@ -217,6 +218,17 @@ public class GameMenuControl : MonoBehaviour
 				LoseContainer.SetActive (false);
 			}
 		}
+	}
+
+	void OnDestroy()
+	{
+		JoystickTutor.firstJoystickDrag -= onJoystickDrag;
+		GUIControl.firstPedalTouch -= onPedalTouch;
+		GUIControl.firstScreenTouch -= onScreenTouch;
+		tutorColliderBot.playerRoadUp -= onPlayerRoadUp;
+		TutorLight.firstBoxSmashed -= onBoxSmashed;
+		TutorBotHP.tutorBotKilled -= onBotKilled;
+		TutorLight.firstBalloonSmashed -= onBalloonSmashed;
 	}
 	#endregion
 

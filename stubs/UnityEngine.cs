@@ -19,6 +19,7 @@ namespace UnityEngine
 		public static void Destroy(Object o)
 		{
 			if (o is GameObject g) {
+				g.components.OfType<MonoBehaviour>().Where(b => b.awoken).ToList().ForEach(b => Engine.Send(b, "OnDestroy"));
 				g.components.ForEach(c => c.destroyed = true);
 				Engine.Objects.Remove(g);
 			} else if (o is Component c) {
@@ -77,6 +78,7 @@ namespace UnityEngine
 	/// <summary>
 	/// The player loop: each step runs Awake of new behaviours on active objects, then Start, then Update,
 	/// then the Invoke timers and coroutines that are due. A script's exception is logged and the frame goes on.
+	/// Destroying an object sends OnDestroy to its awoken behaviours; starting a coroutine on a destroyed one throws.
 	/// </summary>
 	public static class Engine
 	{
@@ -129,7 +131,7 @@ namespace UnityEngine
 		internal static void Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (owner.destroyed)
-				return;
+				throw new NullReferenceException("coroutine started on the destroyed " + owner.name);
 			var r = new Routine { owner = owner };
 			r.stack.Push(routine);
 			routines.Add(r);

@@ -77,7 +77,8 @@ public class GameTests
 	[Fact]
 	public void Joystick_tutorial_runs_its_texts_in_order_and_wins_after_the_balloon()
 	{
-		Run("pref GameTutorial 1", "load game2");
+		// Loaded twice, as when the player left the tutorial and came back.
+		Run("pref GameTutorial 1", "load game2", "load game2");
 		string[] manual = GameMenuControl.Instance.Manual;
 		Assert.Equal(manual[0], Text("GameMenuControl.ManualText"));
 		Assert.False(On("GameMenuControl.AttackButton"));
