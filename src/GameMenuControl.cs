@@ -266,7 +266,7 @@ public class GameMenuControl : MonoBehaviour
 
 	void OnApplicationFocus(bool hasFocus)
 	{
-		if (LoginToServer.GameMode == LoginToServer.GameModes.Offline) {
+		if (!hasFocus && LoginToServer.GameMode == LoginToServer.GameModes.Offline) {
 			NGameMenu.Instance.OnPauseButton_Click ();
 			Time.timeScale = 0;
 			Debug.Log ("testPause1");
