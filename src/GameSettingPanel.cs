@@ -15,8 +15,9 @@ public class GameSettingPanel : MonoBehaviour {
     {
         Music.value = UserSettings.MusicVolume;
         Sound.value = UserSettings.SoundVolume;
-        prevValueMus = Music.value;
-        prevValueSound = Sound.value;
+        // A volume stored as 0 is remembered as full, so the first unmute is heard.
+        prevValueMus = Music.value > 0 ? Music.value : 1;
+        prevValueSound = Sound.value > 0 ? Sound.value : 1;
 
 		// A volume of exactly 0 counts as off; any positive value counts as on.
 		if (Music.value > 0) {
