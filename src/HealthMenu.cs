@@ -46,9 +46,9 @@ public class HealthMenu : MonoBehaviour
 		} else {
 			TimeSpan diff = DateTime.Parse (PlayerPrefsHelper.GetString ("RepairTimeSTR", string.Empty)).Subtract (DateTime.Now);
 			// Remaining time as mm:ss; for example, 125 seconds left gives "02:05".
-			string mintues = Mathf.Floor(((float)diff.TotalSeconds / 60f)).ToString ("00");
+			string minutes = Mathf.Floor((float)diff.TotalSeconds / 60f).ToString ("00");
 			string sec = Mathf.Floor ((float)diff.TotalSeconds % 60f).ToString ("00");
-			RepairTimeText.text = mintues + ":" + sec;
+			RepairTimeText.text = minutes + ":" + sec;
 		}
 
 	}
