@@ -52,7 +52,7 @@ public class ItemsShop : MonoBehaviour
 	public Sprite Gold;
 	public Sprite Silver;
 
-	bool refresh;
+	bool configLoaded;
     void Awake()
     {
         // On first run the item at index 0 is marked owned and equipped, so each type always
@@ -93,7 +93,7 @@ public class ItemsShop : MonoBehaviour
         {
             Variant item = Items[i];
 
-			if (!refresh) {
+			if (!configLoaded) {
 				// The config holds a "GoldPrice" flag; when it is false or missing the item is
 				// priced in silver.
 				item.SilverPrice = !SimpleJSON.JSON.Parse (GCCconfigsHandler.GetParamConfigToString (ItemType + "Shop")) [Items [i].Name + "GoldPrice"].AsBool;
@@ -178,7 +178,7 @@ public class ItemsShop : MonoBehaviour
                 item.EquipedImage.SetActive(false);
             }
         }
-		refresh = true;
+		configLoaded = true;
     }
 
     void ResetSelectedWindow(int selectedItem)
